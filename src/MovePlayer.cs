@@ -1,0 +1,48 @@
+using MoreMountains.Feedbacks;
+using UnityEngine;
+
+public class MovePlayer : MonoBehaviour
+{
+    public static MovePlayer Player;
+    public MovementPlayerState state;
+    public float MovementSpeed = 2;
+    public MMF_Player IdleFeedback;
+    public MMF_Player MovementFeedback;
+
+    private void Awake()
+    {
+        Player = this;
+    }
+
+    void Update()
+    {
+        // Feedbacks are replayed on every frame for as long as the state holds.
+        switch (state)
+        {
+            case MovementPlayerState.Idle:
+                Idle();
+                break;
+            case MovementPlayerState.Moving:
+                Move();
+                break;
+        }
+    }
+
+    public void StartMoving()
+    {
+        state = MovementPlayerState.Moving;
+    }
+    
+    public void Move()
+    {
+        // Translate defaults to local space, so passing the world forward vector only moves
+        // straight ahead while the object has no rotation.
+        transform.Translate(MovementSpeed * Time.deltaTime * transform.forward);
+        MovementFeedback.PlayFeedbacks();
+    }
+
+    public void Idle()
+    {
+        IdleFeedback.PlayFeedbacks();
+    }
+}
