@@ -1,0 +1,5 @@
+public enum MovementPlayerState
+{
+    Idle,
+    Moving
+}
