@@ -142,6 +142,17 @@ public class KeyboardKeyDetector : MonoBehaviour
 
     private void AddAllKeys()
     {
+        NUMBER_ROW.Add(Keyboard.current.digit1Key);
+        NUMBER_ROW.Add(Keyboard.current.digit2Key);
+        NUMBER_ROW.Add(Keyboard.current.digit3Key);
+        NUMBER_ROW.Add(Keyboard.current.digit4Key);
+        NUMBER_ROW.Add(Keyboard.current.digit5Key);
+        NUMBER_ROW.Add(Keyboard.current.digit6Key);
+        NUMBER_ROW.Add(Keyboard.current.digit7Key);
+        NUMBER_ROW.Add(Keyboard.current.digit8Key);
+        NUMBER_ROW.Add(Keyboard.current.digit9Key);
+        NUMBER_ROW.Add(Keyboard.current.digit0Key);
+        
         TOP_ROW.Add(Keyboard.current.qKey);
         TOP_ROW.Add(Keyboard.current.wKey);
         TOP_ROW.Add(Keyboard.current.eKey);
