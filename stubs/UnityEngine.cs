@@ -24,7 +24,7 @@ namespace UnityEngine
     {
         public Transform transform { get; } = new Transform();
 
-        public GameObject(string name = "New Game Object") => this.name = name;
+        public GameObject(string name) => this.name = name;
 
         public T AddComponent<T>() where T : Component, new()
         {
