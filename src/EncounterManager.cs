@@ -73,9 +73,9 @@ public class EncounterManager : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // Any collider entering the trigger starts the encounter, and nothing stops it from
-        // starting again.
-        StartEncounter();
+        // Any collider entering the trigger starts the encounter, but only once.
+        if (!EncounterStarted)
+            StartEncounter();
     }
 
     void StartEncounter()

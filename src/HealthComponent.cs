@@ -32,6 +32,9 @@ public class HealthComponent : MonoBehaviour
 
     public void TakeDamage(float damage)
     {
+        // A hit taken at zero health is ignored, so death fires only once.
+        if (CurrentHealth <= 0)
+            return;
         CurrentHealth -= damage;
         // Clamping keeps health in range for negative damage or overkill, so a ratio of 0 to 1 is
         // reported.
@@ -41,7 +44,6 @@ public class HealthComponent : MonoBehaviour
         HealthText.text = $"{CurrentHealth:0.#}";
         
         
-        // Death fires again on every hit taken while health is already at zero.
         if (CurrentHealth <= 0)
         {
             Death();

@@ -18,8 +18,8 @@ public class KeyboardKeyDetector : MonoBehaviour
     public static KeyboardKeyDetector Instance; 
     
     /// <summary>
-    /// Static lists keep their contents between scene loads, and AddAllKeys appends again on each
-    /// Awake.
+    /// Static lists keep their contents between scene loads, so AddAllKeys clears them on each
+    /// Awake before filling them.
     /// </summary>
     public static List<KeyControl> IGNORED_KEYS = new List<KeyControl>();
     public static List<KeyControl> NUMBER_ROW = new List<KeyControl>();
@@ -142,6 +142,10 @@ public class KeyboardKeyDetector : MonoBehaviour
 
     private void AddAllKeys()
     {
+        NUMBER_ROW.Clear();
+        TOP_ROW.Clear();
+        MID_ROW.Clear();
+        BOTTOM_ROW.Clear();
         NUMBER_ROW.Add(Keyboard.current.digit1Key);
         NUMBER_ROW.Add(Keyboard.current.digit2Key);
         NUMBER_ROW.Add(Keyboard.current.digit3Key);

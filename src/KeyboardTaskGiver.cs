@@ -142,7 +142,8 @@ public class KeyboardTaskGiver : MonoBehaviour
         if (CurrentTask != null && CurrentTask.TaskKeys != null && CurrentTask.TaskKeys.Contains(pressedKey))
         {
             CurrentTask.TaskKeys.Remove(pressedKey);
-            visualizer.OnSelectFeedback.PlayFeedbacksBottomToTop();
+            if (visualizer != null)
+                visualizer.OnSelectFeedback.PlayFeedbacksBottomToTop();
             MMF_MMSoundManagerSound soundFeedback = OnCorrectKeyPress.GetFeedbackOfType<MMF_MMSoundManagerSound>();
             
             // The sound index is clamped to the clip count so high combos keep playing the last

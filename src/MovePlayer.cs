@@ -35,9 +35,9 @@ public class MovePlayer : MonoBehaviour
     
     public void Move()
     {
-        // Translate defaults to local space, so passing the world forward vector only moves
-        // straight ahead while the object has no rotation.
-        transform.Translate(MovementSpeed * Time.deltaTime * transform.forward);
+        // Translate defaults to local space, so the local forward axis moves the player the way it
+        // faces.
+        transform.Translate(MovementSpeed * Time.deltaTime * Vector3.forward);
         MovementFeedback.PlayFeedbacks();
     }
 

@@ -20,11 +20,6 @@ public class GameTests
 
     public GameTests()
     {
-        // The static rows keep their keys between loads.
-        KeyboardKeyDetector.NUMBER_ROW.Clear();
-        KeyboardKeyDetector.TOP_ROW.Clear();
-        KeyboardKeyDetector.MID_ROW.Clear();
-        KeyboardKeyDetector.BOTTOM_ROW.Clear();
         scene = GameScene.Load();
         Console.SetOut(log);
     }
@@ -101,6 +96,9 @@ public class GameTests
     public void EnterSendsTheDamageToTheEnemy()
     {
         WalkIntoEncounter();
+        // A second collider entering the trigger leaves the running encounter as it is.
+        new GameObject("Rock").AddComponent<Collider>().transform.position = scene.EnemyHealth.transform.position;
+        Engine.Frame(0);
         Type(TaskKeys);
         Type(TaskKeys.Take(1));
         Assert.Equal(4 * 1.2f, TaskGiver.DamageDealt);
@@ -237,6 +235,10 @@ public class GameTests
 
         Press(keys[0].keyCode);
         Assert.DoesNotContain(keys[0].keyCode, lit);
+
+        scene.KeyDetector.KeyVisualizers.RemoveAll(v => v.AssociatedKey == keys[1].keyCode);
+        Press(keys[1].keyCode);
+        Assert.Equal(2, TaskGiver.CurrentKeyCombo);
     }
 
     [Fact]
